@@ -136,7 +136,7 @@ namespace MinoTia.Plugins
                 if (add)
                 {
                     System.Diagnostics.Trace.WriteLine("AddSettings : Attribute [" + att.Name + "] already contained.");
-                    break;
+                    continue;
                 }
                 mainList.Add(att);
             }

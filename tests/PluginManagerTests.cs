@@ -41,11 +41,12 @@ namespace MinoTia.Plugins.Tests
         }
 
         /// <summary>
-        /// A Section for IGreeter with a Default, when given, and a Path to this pluginPath.
+        /// A Section for IGreeter with these attributes and items, the alias "short" and a Path to this
+        /// pluginPath.
         /// </summary>
-        private static string GreeterSection(string defaultAttribute, string items, string pluginPath)
+        private static string GreeterSection(string attributes, string items, string pluginPath)
         {
-            return "<Section type=\"Example.IGreeter\" " + defaultAttribute + " Owner=\"tests\">" + items
+            return "<Section type=\"Example.IGreeter\" " + attributes + ">" + items
                 + "<Mapping Name=\"short\" Plugin=\"hi\"/><Path><PathItem>" + pluginPath + "</PathItem></Path></Section>";
         }
 
@@ -59,7 +60,7 @@ namespace MinoTia.Plugins.Tests
         private PluginManager NewManager()
         {
             PluginManager manager = new PluginManager();
-            manager.Initialize(Write("settings.xml", GreeterSection("Default=\"hello\"",
+            manager.Initialize(Write("settings.xml", GreeterSection("Default=\"hello\" Owner=\"tests\"",
                 "<Item PluginName=\"hello\" Greeting=\"Howdy\" Times=\"3\"/>", PluginsDll)));
             return manager;
         }
@@ -91,11 +92,15 @@ namespace MinoTia.Plugins.Tests
         {
             PluginManager manager = NewManager();
             manager.AddSettings(Write("more.xml",
-                GreeterSection("", "<Item PluginName=\"hello\" Greeting=\"Yo\"/><Item PluginName=\"hi\"/>", PluginsDll)
+                GreeterSection("Owner=\"more\" Extra=\"2\"",
+                    "<Item PluginName=\"hello\" Greeting=\"Yo\" Extra=\"1\"/><Item PluginName=\"hi\"/>", PluginsDll)
                 + "<Section type=\"Other.IThing\"><Item PluginName=\"thing\"/></Section>"));
 
             Section section = manager.Settings.Sections["Example.IGreeter"];
             Assert.Equal("Howdy", manager.GetAttributeValue<IGreeter>("hello", "Greeting"));
+            Assert.Equal("1", manager.GetAttributeValue<IGreeter>("hello", "Extra"));
+            Assert.Equal("tests", section.Attributes[0].Value);
+            Assert.Equal("2", section.Attributes[1].Value);
             Assert.NotNull(section.Items["hi"]);
             Assert.Single(section.Path);
             Assert.NotNull(manager.Settings.Sections["Other.IThing"].Items["thing"]);
