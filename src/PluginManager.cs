@@ -4,6 +4,7 @@ using System.Reflection;
 using System.IO;
 using System.Diagnostics;
 using System.Xml;
+using System.Globalization;
 
 using MinoTia.Plugins.Util;
 
@@ -349,8 +350,27 @@ namespace MinoTia.Plugins
             return section.Items[name];
         }
 
+        /// <summary>
+        /// Sets each public writable property that an attribute of the item names to the attribute's
+        /// text, converted to the property's type. Other attributes are left alone.
+        /// </summary>
         private void ApplyProperties(object t, SectionItem item)
         {
+            foreach (XmlAttribute attribute in item.Attributes)
+            {
+                PropertyInfo property = t.GetType().GetProperty(attribute.Name, BindingFlags.Public | BindingFlags.Instance);
+
+                if (property == null || property.GetSetMethod() == null)
+                    continue;
+
+                object value;
+                if (property.PropertyType.IsEnum)
+                    value = Enum.Parse(property.PropertyType, attribute.Value);
+                else
+                    value = Convert.ChangeType(attribute.Value, property.PropertyType, CultureInfo.InvariantCulture);
+
+                property.SetValue(t, value, null);
+            }
         }
     }
 }

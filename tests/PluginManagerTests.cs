@@ -159,6 +159,15 @@ namespace MinoTia.Plugins.Tests
         }
 
         [Fact]
+        public void ItemAttributes_SetPropertiesOfNewAndSharedInstances()
+        {
+            PluginManager manager = NewManager();
+
+            Assert.Equal("Howdy, Ann!!!", manager.New<IGreeter>("hello").Greet("Ann"));
+            Assert.Equal("Howdy, Ann!!!", manager.Get<IGreeter>("hello").Greet("Ann"));
+        }
+
+        [Fact]
         public void Default_GetNewAndAttributes_SectionWithoutDefaultThrows()
         {
             PluginManager manager = NewManager();
