@@ -302,10 +302,10 @@ namespace MinoTia.Plugins
                 {
                     Trace.WriteLine("Error while parsing directory [" + fileOrDirectory + "] : " + e.Message);
                 }
-
-                // Set inside the loop, so it becomes true after the first path is processed.
-                Settings.Sections[iName].Parsed = true;
             }
+
+            // Set after the loop, so a section with no paths is marked parsed as well.
+            Settings.Sections[iName].Parsed = true;
         }
 
         private bool IsIgnorable(Type t)

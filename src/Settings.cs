@@ -78,6 +78,10 @@ namespace MinoTia.Plugins
                     }
                     MergeXmlAttributes(originalSection.Attributes, section.Attributes);
 
+                    // A Default is taken only when the existing section has none.
+                    if (string.IsNullOrEmpty(originalSection.Default))
+                        originalSection.Default = section.Default;
+
                         // Items new to the section are appended; for items that already exist,
                         // only their attributes are merged.
                         foreach (SectionItem item in section.Items)
@@ -90,6 +94,12 @@ namespace MinoTia.Plugins
                             MergeXmlAttributes(originalSection.Items[item.Index].Attributes, item.Attributes);
 
                         }
+                    // Aliases new to the section are appended; an existing alias keeps its plugin.
+                    foreach (Mapping mapping in section.MappingItems)
+                    {
+                        if (originalSection.MappingItems[mapping.Index] == null)
+                            originalSection.MappingItems.Add(mapping);
+                    }
                     // Paths are appended in file order, and a path already present is not added
                     // twice.
                     foreach (string path in section.Path)

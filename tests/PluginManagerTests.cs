@@ -88,12 +88,12 @@ namespace MinoTia.Plugins.Tests
         }
 
         [Fact]
-        public void AddSettings_AddsSectionsAndItems_KeepsExistingValues_DoesNotDoublePaths()
+        public void AddSettings_AddsSectionsItemsAndAliases_KeepsExistingValues_DoesNotDoublePaths()
         {
             PluginManager manager = NewManager();
             manager.AddSettings(Write("more.xml",
                 GreeterSection("Owner=\"more\" Extra=\"2\"",
-                    "<Item PluginName=\"hello\" Greeting=\"Yo\" Extra=\"1\"/><Item PluginName=\"hi\"/>", PluginsDll)
+                    "<Item PluginName=\"hello\" Greeting=\"Yo\" Extra=\"1\"/><Item PluginName=\"hi\"/><Mapping Name=\"hey\" Plugin=\"hi\"/>", PluginsDll)
                 + "<Section type=\"Other.IThing\"><Item PluginName=\"thing\"/></Section>"));
 
             Section section = manager.Settings.Sections["Example.IGreeter"];
@@ -102,6 +102,8 @@ namespace MinoTia.Plugins.Tests
             Assert.Equal("tests", section.Attributes[0].Value);
             Assert.Equal("2", section.Attributes[1].Value);
             Assert.NotNull(section.Items["hi"]);
+            Assert.Equal(2, section.MappingItems.Count);
+            Assert.Equal("hi", section.MappingItems["hey"].Plugin);
             Assert.Single(section.Path);
             Assert.NotNull(manager.Settings.Sections["Other.IThing"].Items["thing"]);
 
@@ -168,7 +170,7 @@ namespace MinoTia.Plugins.Tests
         }
 
         [Fact]
-        public void Default_GetNewAndAttributes_SectionWithoutDefaultThrows()
+        public void Default_GetNewAndAttributes_SectionWithoutDefaultThrowsUntilOneIsAdded()
         {
             PluginManager manager = NewManager();
             manager.GetPlugins<IGreeter>();
@@ -180,6 +182,9 @@ namespace MinoTia.Plugins.Tests
 
             manager.Initialize(Write("nodefault.xml", GreeterSection("", "", PluginsDll)));
             Assert.Throws<PluginsException>(delegate { manager.Get<IGreeter>(); });
+
+            manager.AddSettings(Write("default.xml", GreeterSection("Default=\"hi\"", "", PluginsDll)));
+            Assert.IsType<HiGreeter>(manager.Get<IGreeter>());
         }
 
         [Fact]
