@@ -211,11 +211,11 @@ namespace MinoTia.Plugins
         }
 
         /// <summary>
-        /// Callers must first ensure _plugins holds iType, or the indexer throws.
+        /// Callers must first ensure _plugins holds interfaceName, or the indexer throws.
         /// </summary>
-        private bool Exists(string iType, string pluginName)
+        private bool Exists(string interfaceName, string pluginName)
         {
-            if (_plugins[iType].ContainsKey(pluginName) && _instances.ContainsKey(_plugins[iType][pluginName]))
+            if (_plugins[interfaceName].ContainsKey(pluginName) && _instances.ContainsKey(_plugins[interfaceName][pluginName]))
                 return true;
             else
                 return false;
@@ -233,12 +233,12 @@ namespace MinoTia.Plugins
 
         private Type GetPlugin<T>(string name) where T : IPlugin
         {
-            string iType = typeof(T).FullName;
+            string interfaceName = typeof(T).FullName;
 
-            if (!_plugins.ContainsKey(iType))
+            if (!_plugins.ContainsKey(interfaceName))
                 ParseSection<T>();
 
-            return _plugins[iType][name];
+            return _plugins[interfaceName][name];
         }
 
         /// <summary>
@@ -248,13 +248,13 @@ namespace MinoTia.Plugins
         /// </summary>
         private void ParseSection<T>() where T : IPlugin
         {
-            string iName = typeof(T).FullName;
+            string interfaceName = typeof(T).FullName;
 
             Dictionary<string, Type> pluginWithName = new Dictionary<string, Type>();
 
-            _plugins.Add(iName, pluginWithName);
+            _plugins.Add(interfaceName, pluginWithName);
 
-            foreach (string fileOrDirectory in this.Settings.Sections[iName].Path)
+            foreach (string fileOrDirectory in this.Settings.Sections[interfaceName].Path)
             {
                 try
                 {
@@ -280,10 +280,10 @@ namespace MinoTia.Plugins
                                     // Each plugin needs a parameterless constructor. This instance
                                     // supplies PluginName and becomes the shared one.
                                     IPlugin instance = (IPlugin)Activator.CreateInstance(t);
-                                    if (this.Settings.Sections[iName].Items[instance.PluginName] == null)
-                                        CreateSectionItem(iName, instance);
+                                    if (this.Settings.Sections[interfaceName].Items[instance.PluginName] == null)
+                                        CreateSectionItem(interfaceName, instance);
 
-                                    ApplyProperties(instance, this.Settings.Sections[iName].Items[instance.PluginName]);
+                                    ApplyProperties(instance, this.Settings.Sections[interfaceName].Items[instance.PluginName]);
 
                                     // A duplicate type or PluginName throws here, and the catch
                                     // below then skips the rest of that assembly.
@@ -305,7 +305,7 @@ namespace MinoTia.Plugins
             }
 
             // Set after the loop, so a section with no paths is marked parsed as well.
-            Settings.Sections[iName].Parsed = true;
+            Settings.Sections[interfaceName].Parsed = true;
         }
 
         private bool IsIgnorable(Type t)
@@ -319,13 +319,13 @@ namespace MinoTia.Plugins
             return false;
         }
 
-        private void CreateSectionItem(string ifaceName, IPlugin instance)
+        private void CreateSectionItem(string interfaceName, IPlugin instance)
         {
             SectionItem settingsItem = new SectionItem();
 
             settingsItem.PluginName = instance.PluginName;
 
-            this.Settings.Sections[ifaceName].Items.Add(settingsItem);
+            this.Settings.Sections[interfaceName].Items.Add(settingsItem);
         }
 
         private Section GetSection<T>()
