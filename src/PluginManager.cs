@@ -201,10 +201,10 @@ namespace MinoTia.Plugins
         /// </summary>
         public string GetAttributeValue<T>(string pluginName, string attributeName) where T : IPlugin
         {
-            foreach (XmlAttribute attri in GetAttributes<T>(pluginName))
+            foreach (XmlAttribute attribute in GetAttributes<T>(pluginName))
             {
-                if (attri.Name == attributeName)
-                    return attri.Value;
+                if (attribute.Name == attributeName)
+                    return attribute.Value;
             }
 
             return null;
@@ -271,9 +271,9 @@ namespace MinoTia.Plugins
                     {
                         try
                         {
-                            Assembly tmpAssemby = PluginsUtil.LoadAssemblyFrom(path);
+                            Assembly assembly = PluginsUtil.LoadAssemblyFrom(path);
 
-                            foreach (Type t in tmpAssemby.GetTypes())
+                            foreach (Type t in assembly.GetTypes())
                             {
                                 if (typeof(T).IsAssignableFrom(t) && !IsIgnorable(t))
                                 {
@@ -311,9 +311,9 @@ namespace MinoTia.Plugins
         private bool IsIgnorable(Type t)
         {
             // Only attributes declared directly on the type count. Inherited ones are ignored.
-            object[] attris = t.GetCustomAttributes(typeof(PluginIgnoreAttribute), false);
+            object[] attributes = t.GetCustomAttributes(typeof(PluginIgnoreAttribute), false);
             
-            if (attris != null && attris.Length > 0)
+            if (attributes != null && attributes.Length > 0)
                 return true;
 
             return false;
@@ -354,11 +354,11 @@ namespace MinoTia.Plugins
         /// Sets each public writable property that an attribute of the item names to the attribute's
         /// text, converted to the property's type. Other attributes are left alone.
         /// </summary>
-        private void ApplyProperties(object t, SectionItem item)
+        private void ApplyProperties(object plugin, SectionItem item)
         {
             foreach (XmlAttribute attribute in item.Attributes)
             {
-                PropertyInfo property = t.GetType().GetProperty(attribute.Name, BindingFlags.Public | BindingFlags.Instance);
+                PropertyInfo property = plugin.GetType().GetProperty(attribute.Name, BindingFlags.Public | BindingFlags.Instance);
 
                 if (property == null || property.GetSetMethod() == null)
                     continue;
@@ -369,7 +369,7 @@ namespace MinoTia.Plugins
                 else
                     value = Convert.ChangeType(attribute.Value, property.PropertyType, CultureInfo.InvariantCulture);
 
-                property.SetValue(t, value, null);
+                property.SetValue(plugin, value, null);
             }
         }
     }

@@ -133,17 +133,17 @@ namespace MinoTia.Plugins
 
             foreach (XmlAttribute att in secondaryList)
             {
-                bool add = false;
+                bool contained = false;
                 foreach (XmlAttribute att2 in mainList)
                 {
                     if (att2.Name == att.Name)
                     {
-                        add = true;
+                        contained = true;
                         break;
                     }
                 }
 
-                if (add)
+                if (contained)
                 {
                     System.Diagnostics.Trace.WriteLine("AddSettings : Attribute [" + att.Name + "] already contained.");
                     continue;
