@@ -14,9 +14,9 @@ namespace MinoTia.Plugins.Util
     public class NamedList<T> : List<T> where T : INamedItem
     {
        /// <summary>
-       /// Hides the base indexer only for string keys; integer access still reaches List&lt;T&gt;.
+       /// An indexer for string keys, beside the base one; integer access still reaches List&lt;T&gt;.
        /// </summary>
-       public new T this[string index]
+       public T this[string index]
         {
             get
             {
